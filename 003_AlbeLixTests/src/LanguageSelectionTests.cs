@@ -13,7 +13,7 @@ namespace AlbeLix.Tests
 			foreach (string lang in Language.LanguageSelection.possibleLanguages)
 			{
 				// The test stops at the first language whose culture is null or empty.
-				Assert.IsNotNullOrEmpty(Language.LanguageSelection.ExtractCulture(lang));
+				Assert.That(Language.LanguageSelection.ExtractCulture(lang), Is.Not.Null.And.Not.Empty);
 			}
 			
 			// Milliseconds is only the millisecond component, so 1.2 seconds prints 200.
