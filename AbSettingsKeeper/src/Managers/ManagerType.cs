@@ -1,0 +1,7 @@
+namespace AbSettingsKeeper.Managers
+{
+    public enum ManagerType
+    {
+        Normal
+    }
+}
