@@ -29,6 +29,11 @@ namespace AbSettingsKeeper
             this.persistent = persistent;
             path = Path.Combine(Path.Combine(Environment.GetEnvironmentVariable("LocalAppData") ?? "", "Obrotia"),
                 appName + ".settings");
+            if (persistent)
+            {
+                // The Obrotia folder also holds the user data file, so it is made here.
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+            }
             if (persistent && File.Exists(path))
             {
                 foreach (string line in File.ReadAllLines(path, Encoding.UTF8))
@@ -98,7 +103,6 @@ namespace AbSettingsKeeper
             {
                 return;
             }
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllLines(path, entries.Select(e => e.Group + "\t" + e.Key + "\t" + e.Value), new UTF8Encoding(false));
         }
     }
