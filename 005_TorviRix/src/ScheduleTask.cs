@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.UI;
-using DevExpress.XtraScheduler.Native;
-using DevExpress.XtraEditors;
 using TaskScheduler;
 
 namespace TorviRix

@@ -1,5 +1,5 @@
 using System;
-using CalviRa;
+using AbFlexTrans;
 using System.Data;
 using System.Diagnostics;
 
