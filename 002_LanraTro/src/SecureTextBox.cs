@@ -44,6 +44,9 @@ namespace LanraTro
         public SecureTextBox()
         {
             InitializeComponent();
+            // Mono's TextBox brings a context menu of its own, shown before ContextMenuStrip, whose
+            // Paste puts the plain clipboard text into Text.
+            ContextMenu = null;
             // SetVisiblePasswordChars builds Text from this character, so it must be set before
             // any input arrives.
             PasswordChar = '*';
@@ -113,6 +116,14 @@ namespace LanraTro
             // insert a second, unmasked character, and the flag resets to true.
             if (_displayChar)
             {
+                // Mono's TextBoxBase pastes the plain clipboard text on the Ctrl+V key-down itself;
+                // the password gets it from the Ctrl+V character (22) in IsInputChar instead.
+                const int WM_KEYDOWN = 0x100;
+                if (m.Msg == WM_KEYDOWN && (Keys)(int)m.WParam == Keys.V && (ModifierKeys & Keys.Control) != 0)
+                {
+                    base.ProcessKeyMessage(ref m);
+                    return true;
+                }
                 return base.ProcessKeyMessage(ref m);
             }
 
@@ -122,11 +133,35 @@ namespace LanraTro
         }
 
         /// <summary>
+        /// True while PreProcessMessage runs. Mono asks IsInputChar (and IsInputKey) once inside
+        /// PreProcessMessage and once more after it, .NET Framework only inside: only the ask
+        /// inside changes the password, so one key message changes it once.
+        /// </summary>
+        bool _inPreProcessMessage = false;
+
+        public override bool PreProcessMessage(ref System.Windows.Forms.Message msg)
+        {
+            _inPreProcessMessage = true;
+            try
+            {
+                return base.PreProcessMessage(ref msg);
+            }
+            finally
+            {
+                _inPreProcessMessage = false;
+            }
+        }
+
+        /// <summary>
         /// Handle everything what would change the SafeStringPassword
         /// </summary>
         /// <param name="charCode">The character which was pressed.</param>
         protected override bool IsInputChar(char charCode)
         {
+            if (!_inPreProcessMessage)
+            {
+                return base.IsInputChar(charCode);
+            }
             // Captured before any change because SetVisiblePasswordChars reassigns Text, which
             // moves the caret.
             int selectionStart = this.SelectionStart;
@@ -336,6 +371,10 @@ namespace LanraTro
             // Returns true for every key. Delete edits the password here, and the base TextBox
             // then removes the same mask characters.
             bool b = true;
+            if (!_inPreProcessMessage)
+            {
+                return b;
+            }
             switch (keyData)
 	        {
                 case System.Windows.Forms.Keys.Delete:
