@@ -7,6 +7,7 @@ using System.Text;
 using System.Windows.Forms;
 using LanraTro;
 using LanraTro.BitStrength;
+using LanraTro.Clipboard;
 using LanraTro.Hash;
 using NUnit.Framework;
 
@@ -86,7 +87,7 @@ namespace Tests
         static string ExpectedHash(string password)
         {
             byte[] digest = SHA256.Create().ComputeHash(Encoding.Unicode.GetBytes(password));
-            return Convert.ToBase64String(Encoding.Unicode.GetBytes(Encoding.Unicode.GetString(digest)));
+            return Convert.ToBase64String(digest);
         }
 
         [Test]
@@ -120,6 +121,13 @@ namespace Tests
 
             Send(WM_CHAR, 8);
             Assert.AreEqual("ab", Plain(box.SecureText));
+
+            // A character outside the Basic Multilingual Plane comes as two surrogate halves;
+            // neither is kept, in the password or in Text.
+            Send(WM_CHAR, 0xD83D);
+            Send(WM_CHAR, 0xDE00);
+            Assert.AreEqual("ab", Plain(box.SecureText));
+            Assert.AreEqual("**", box.Text);
 
             box.SelectionStart = 0;
             Send(WM_KEYDOWN, (int)Keys.Delete);
@@ -163,6 +171,15 @@ namespace Tests
 
             box.PasteInClipboardString();
             Assert.AreEqual("Zöw9b", Plain(box.SecureText));
+
+            // While another reader holds the clipboard open, paste takes nothing and leaves it.
+            SecureClipboardReaderCOM holder = new SecureClipboardReaderCOM();
+            holder.OpenClipboard_();
+            Xclip("-i", "kept");
+            box.PasteInClipboardString();
+            Assert.AreEqual("Zöw9b", Plain(box.SecureText));
+            holder.CloseClipboard_();
+            Assert.AreEqual("kept", Xclip("-o", null));
         }
 
         [Test]
@@ -172,6 +189,11 @@ namespace Tests
             Assert.AreEqual(ExpectedHash("Pass Wört1"), box.GetPasswordHash());
             Assert.AreEqual(ExpectedHash("pass wört1"), box.GetLowCharacterHash());
             Assert.AreEqual(ExpectedHash("Pass Wört1"), HashHelper.GetSHA256HashAsBase64("Pass Wört1"));
+
+            // The digest of "secret" holds unpaired UTF-16 surrogates; they stay in the hash.
+            box.SetString("secret");
+            Assert.AreEqual(ExpectedHash("secret"), box.GetPasswordHash());
+            Assert.AreEqual(ExpectedHash("secret"), HashHelper.GetSHA256HashAsBase64("secret"));
         }
 
         [Test]
@@ -209,8 +231,23 @@ namespace Tests
             box.SetSecureString(other, null);
             Assert.AreSame(other, box.SecureText);
             Assert.AreEqual("*", box.Text);
-            Assert.AreEqual(0, box.BitStrengthWatcher.GetBitStrength());
-            Assert.IsFalse(box.IsPasswordEmpty());
+            Assert.AreEqual(BitStrength.GetBitStrength(other), box.BitStrengthWatcher.GetBitStrength());
+            box.SelectionStart = 1;
+            Send(WM_CHAR, 8);
+            Assert.IsTrue(box.IsPasswordEmpty());
+
+            // Setting SecureText brings the mask and the watcher in line with the new password.
+            SecureString third = new SecureString();
+            foreach (char c in "q7Z")
+            {
+                third.AppendChar(c);
+            }
+            box.SecureText = third;
+            Assert.AreEqual("***", box.Text);
+            box.SelectionStart = 3;
+            Send(WM_CHAR, 8);
+            Assert.AreEqual("q7", Plain(box.SecureText));
+            Assert.AreEqual(BitStrength.GetBitStrength(box.SecureText), box.BitStrengthWatcher.GetBitStrength());
 
             box.ClearPassword();
             Assert.AreEqual("", box.Text);

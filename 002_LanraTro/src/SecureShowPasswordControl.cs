@@ -123,10 +123,12 @@ namespace LanraTro
             foreach (Panel panel in PanelList)
             {
                 this.panel1.Controls.Remove(panel); 
+                panel.Dispose();
             }
             foreach (TextBox textBox in textBoxList)
             {
                 this.panel1.Controls.Remove(textBox); 
+                textBox.Dispose();
             }
 
             textBoxList.Clear();

@@ -64,9 +64,13 @@ namespace LanraTro
         public SecureString SecureText 
         {
             get { return securePassword; }
-            // Replaces the instance without touching bitStrengthWatcher or Text; SetSecureString
-            // updates the mask as well.
-            set { this.securePassword = value; }
+            // A fresh instance is swapped in first, so SetSecureString clears that one and not the
+            // old password, and then brings bitStrengthWatcher and Text in line with value.
+            set
+            {
+                this.securePassword = new SecureString();
+                SetSecureString(value, null);
+            }
         }
 
         /// <summary>
@@ -174,8 +178,8 @@ namespace LanraTro
                 int keyCode = (int)charCode;
 
                 // Surrogate halves are not stored, so characters outside the Basic Multilingual
-                // Plane never reach the password. Control characters fall through to the switch
-                // below.
+                // Plane never reach the password; their key messages are swallowed below, so Text
+                // does not get them either. Control characters fall through to the switch below.
                 if (char.IsControl(charCode) == false
                      && char.IsHighSurrogate(charCode) == false
                     && char.IsLowSurrogate(charCode) == false)//input char 
@@ -216,6 +220,10 @@ namespace LanraTro
                     _displayChar = false;//shouw a '*'
                     selectionStart = selectionStart + 1;
                     this.SelectionStart = selectionStart;
+                }
+                else if (char.IsSurrogate(charCode))
+                {
+                    _displayChar = false;
                 }
                 else
                 {
@@ -413,9 +421,7 @@ namespace LanraTro
         /// <returns></returns>
         public string GetPasswordHash()
         {
-            // The result is Base64 of
-            // Encoding.Unicode.GetBytes(Encoding.Unicode.GetString(digest)), and a verifier must
-            // repeat both steps. 32 digest bytes become 16 chars, and then a 44-character string.
+            // The result is the Base64 of the 32 digest bytes, a 44-character string.
             return GetSecureSHA256HashAsBase64(this.securePassword);
         }
 
@@ -426,7 +432,10 @@ namespace LanraTro
         public string GetLowCharacterHash()
         {
             // Hashes a lowercased copy, so passwords that differ only in case give the same value.
-            return GetSecureSHA256HashAsBase64(LowCharacterSecureString());
+            using (SecureString lowCharacters = LowCharacterSecureString())
+            {
+                return GetSecureSHA256HashAsBase64(lowCharacters);
+            }
         }
 
         /// <summary>
@@ -499,7 +508,7 @@ namespace LanraTro
 
         /// <summary>
         /// Set the SecureString securePassword and SecureBitStrengthWatcher for your SecureTextBox. 
-        /// If SecureBitStrengthWatcher is null, the current SecureBitStrengthWatcher is kept after clearing it.
+        /// If SecureBitStrengthWatcher is null, the current SecureBitStrengthWatcher is kept, cleared and filled from secureString.
         /// </summary>
         /// <param name="secureString">The SecureString for your SecureTextBox</param>
         /// <param name="bitStrengthWatcher">The SecureBitStrenghtWatcher for SecureString securePassword</param>
@@ -511,14 +520,22 @@ namespace LanraTro
             this.securePassword.Clear();
 
             // Stored by reference, not copied; later edits in the box change the caller's
-            // SecureString. A null value throws in SetVisiblePasswordChars.
+            // SecureString. A null value throws.
             this.securePassword = secureString;
 
-            // With null the old watcher is kept but it was just cleared, so it no longer reflects
-            // the new password.
+            // With null the old watcher is kept, cleared above, and filled from the new password.
             if (bitStrengthWatcher != null)
             {
                 this.bitStrengthWatcher = bitStrengthWatcher;
+            }
+            else
+            {
+                char[] chars = SecureTextBoxHelper.GetCharArrayOfSecureString(secureString);
+                foreach (char c in chars)
+                {
+                    this.bitStrengthWatcher.AppendChar(c);
+                }
+                Array.Clear(chars, 0, chars.Length);
             }
 
             SetVisiblePasswordChars();
@@ -546,8 +563,7 @@ namespace LanraTro
             sha256.GenerateHash(value);
             byte[] result = sha256.GenerateResultBytes();
 
-            string hash = Encoding.Unicode.GetString(result);
-            hash = EncodeTo64(hash);
+            string hash = Convert.ToBase64String(result);
 
             return hash;
         }

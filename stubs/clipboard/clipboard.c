@@ -3,7 +3,8 @@
  * LanraTro's SecureClipboardReaderCOM calls, for machines without Windows. Built by
  * clipboard.targets as libuser32.so and libkernel32.so, which Mono loads for user32.dll and
  * kernel32.dll. The clipboard is the X11 CLIPBOARD selection, read and emptied through xclip;
- * only CF_UNICODETEXT (13) is offered, as UTF-16LE text with its terminating null.
+ * only CF_UNICODETEXT (13) is offered, as UTF-16LE text with its terminating null. As on
+ * Windows, the clipboard owns the data it hands out and frees it when it is emptied or read anew.
  */
 #include <iconv.h>
 #include <stdio.h>
@@ -16,6 +17,7 @@
 typedef struct { unsigned int size; char bytes[]; } block;
 
 static int clipboard_open = 0;
+static block *clipboard_data = NULL;
 
 /* The clipboard text as UTF-8, or NULL when there is none. */
 static char *read_clipboard(size_t *length)
@@ -57,6 +59,8 @@ int EmptyClipboard(void)
 {
     if (!clipboard_open)
         return 0;
+    free(clipboard_data);
+    clipboard_data = NULL;
     return system("xclip -selection clipboard -i /dev/null 2>/dev/null") == 0;
 }
 
@@ -84,7 +88,8 @@ void *GetClipboardData(unsigned int format)
     iconv_close(cd);
     memory->size = (unsigned int)(2 * length - out_left + 2);
     free(text);
-    return memory;
+    free(clipboard_data);
+    return clipboard_data = memory;
 }
 
 void *GlobalLock(void *handle)
@@ -100,10 +105,4 @@ int GlobalUnlock(void *handle)
 unsigned int GlobalSize(void *handle)
 {
     return handle == NULL ? 0 : ((block *)handle)->size;
-}
-
-void *GlobalFree(void *handle)
-{
-    free(handle);
-    return NULL;
 }

@@ -43,8 +43,8 @@ namespace LanraTro.BitStrength
             {
                 charset = charset + 31;
             }
-            // log(charset^length)/log(2) equals length * log2(charset).
-            double entropy = System.Math.Log(System.Math.Pow(charset, passwordLength)) / System.Math.Log(2);
+            // log(charset^length)/log(2) equals length * log2(charset). A charset of 0 gives 0 bits.
+            double entropy = charset > 0 ? System.Math.Log(System.Math.Pow(charset, passwordLength)) / System.Math.Log(2) : 0;
             return (int)System.Math.Round(entropy, 0);
         }
 

@@ -106,6 +106,10 @@ namespace LanraTro.Clipboard
         /// Number of snapshot characters, excluding the terminating null.
         /// </summary>
         int strLength;
+        /// <summary>
+        /// True once OpenClipboard_ has opened the clipboard; false while another program holds it.
+        /// </summary>
+        bool isOpen;
 
         /// <summary>
         /// Open the system clipboard. (Calls Program<OpenClipboard>)
@@ -120,7 +124,7 @@ namespace LanraTro.Clipboard
         {
             // A zero owner handle opens the clipboard for the current task. Every call must be
             // paired with CloseClipboard_.
-            OpenClipboard(IntPtr.Zero);
+            isOpen = OpenClipboard(IntPtr.Zero);
         }
 
         /// <summary>
@@ -138,11 +142,10 @@ namespace LanraTro.Clipboard
             // strLength 3.
             uint msize = GlobalSize(hglb);
 
-            // If memory gets stuck in the clipboard, this should unstuck it.
             byte[] memBytes = new byte[msize];
-            // Must only run while the clipboard is open and IsTextInClipboard returned true.
+            // Must only run while the clipboard is open and IsTextInClipboard returned true. The
+            // handle stays the clipboard's own, so it is unlocked below but never freed.
             Marshal.Copy(lptstr, memBytes, 0, (int)msize);
-            GlobalFree(hglb);
 
             strLength = Encoding.Unicode.GetCharCount(memBytes) - 1;
             clipboardChars = Encoding.Unicode.GetChars(memBytes);
@@ -177,7 +180,10 @@ namespace LanraTro.Clipboard
         /// </summary>
         public override void CloseClipboard_()
         {
-            CloseClipboard();
+            if (isOpen)
+            {
+                CloseClipboard();
+            }
         }
 
         /// <summary>
@@ -187,8 +193,8 @@ namespace LanraTro.Clipboard
         public override bool IsTextInClipboard()
         {
             // Only Unicode text is checked. Windows converts between text formats, so ANSI-only
-            // text also reports as available.
-            return IsClipboardFormatAvailable(CF_UNICODETEXT);
+            // text also reports as available. A clipboard that could not be opened has none.
+            return isOpen && IsClipboardFormatAvailable(CF_UNICODETEXT);
         }
 
         /// <summary>

@@ -21,10 +21,9 @@ namespace LanraTro.Hash
             hashAlgorithm.Initialize();
             val = hashAlgorithm.ComputeHash(val);
 
-            // The 32 hash bytes are turned into a UTF-16 string and then encoded back to bytes
-            // before Base64, so the output depends on that round trip.
-            hashValue = System.Text.Encoding.Unicode.GetString(val);
-            hashValue = EncodeTo64(hashValue);
+            // The 32 hash bytes go straight to Base64; a round trip through a UTF-16 string would
+            // replace unpaired surrogates and lose the digest.
+            hashValue = System.Convert.ToBase64String(val);
 
             return hashValue;
         }
