@@ -28,11 +28,11 @@ namespace GuiUtils
                                                                 );
 
         /// <summary>
-        /// The new value must not be null, since ToString is called on it.
+        /// A null value shows as empty text.
         /// </summary>
         private static void InfoCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            (d as CommandLink).m_info.Text = e.NewValue.ToString();
+            (d as CommandLink).m_info.Text = Convert.ToString(e.NewValue);
         }
         public string Info
         {
@@ -42,7 +42,7 @@ namespace GuiUtils
 
         private static void TitleCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            (d as CommandLink).m_text.Text = e.NewValue.ToString();
+            (d as CommandLink).m_text.Text = Convert.ToString(e.NewValue);
         }
         public string Title
         {

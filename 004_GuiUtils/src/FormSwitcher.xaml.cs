@@ -68,11 +68,11 @@ namespace GuiUtils
                 {
                     // The view just below the new one is the one being replaced.
                     UIElement old = m_grid.Children[m_grid.Children.Count - 2];
-                    // Disabled so it takes no input while leaving, and re-enabled on removal so
-                    // the same element can be shown again later.
+                    // Disabled so it takes no input while leaving, and re-enabled and its fade
+                    // released on removal so the same element can be shown again later.
                     old.IsEnabled = false;
                     var oo = new DoubleAnimation(1, 0, new Duration(TimeSpan.FromSeconds(0.2)));
-                    oo.Completed += (d, e) => { m_grid.Children.Remove(old); old.IsEnabled = true; };
+                    oo.Completed += (d, e) => { m_grid.Children.Remove(old); old.IsEnabled = true; old.BeginAnimation(OpacityProperty, null); };
                     old.BeginAnimation(OpacityProperty, oo);
                 }
 
@@ -95,7 +95,7 @@ namespace GuiUtils
                     // Slides left by the control's own width. Before the first layout RenderSize
                     // is zero and nothing moves.
                     var oo = new DoubleAnimation(0, 0 - this.RenderSize.Width, new Duration(TimeSpan.FromSeconds(0.5)));
-                    oo.Completed += (d, e) => { m_grid.Children.Remove(old); old.IsEnabled = true; };
+                    oo.Completed += (d, e) => { m_grid.Children.Remove(old); old.IsEnabled = true; old.RenderTransform = Transform.Identity; };
                     oo.EasingFunction = new QuinticEase() { EasingMode = EasingMode.EaseOut };
                     TranslateTransform otransform = new TranslateTransform();
                     old.RenderTransform = otransform;
@@ -130,7 +130,7 @@ namespace GuiUtils
                     // Mirrors the forward slide: the old view leaves to the right and the new one
                     // enters from the left.
                     var oo = new DoubleAnimation(0, this.RenderSize.Width, new Duration(TimeSpan.FromSeconds(0.5)));
-                    oo.Completed += (d, e) => { m_grid.Children.Remove(old); old.IsEnabled = true; };
+                    oo.Completed += (d, e) => { m_grid.Children.Remove(old); old.IsEnabled = true; old.RenderTransform = Transform.Identity; };
                     oo.EasingFunction = new QuinticEase() { EasingMode = EasingMode.EaseOut };
                     TranslateTransform otransform = new TranslateTransform();
                     old.RenderTransform = otransform;

@@ -83,7 +83,7 @@ namespace GuiUtils
                         win = WindowsVersion.Windows95;
                         break;
                     case 10:
-                        if (v.Revision.ToString() == "2222A")
+                        if (v.Build == 2222)
                             win = WindowsVersion.Windows98SE;
                         else
                             win = WindowsVersion.Windows98;

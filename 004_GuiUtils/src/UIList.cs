@@ -29,8 +29,10 @@ namespace GuiUtils
         {
             base.OnRenderSizeChanged(sizeInfo);
             // The scroll bar width is taken as the last width minus the viewport. For example, 300
-            // and 283 give 17, so a resize to 400 pins items to 383.
-            double scrollerWidth = sizeInfo.PreviousSize.Width - ViewportWidth;
+            // and 283 give 17, so a resize to 400 pins items to 383. Before the first layout there
+            // is no viewport yet, and a shown scroll bar takes the system's width.
+            double scrollerWidth = ViewportWidth > 0 ? sizeInfo.PreviousSize.Width - ViewportWidth
+                : (ComputedVerticalScrollBarVisibility == Visibility.Visible ? SystemParameters.VerticalScrollBarWidth : 0);
             RefreshContentSize(sizeInfo.NewSize.Width - scrollerWidth);
         }
 
