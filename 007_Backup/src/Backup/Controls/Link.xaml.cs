@@ -18,13 +18,14 @@ namespace Backup.Controls
 
         /// <summary>
         /// The font size is copied only when Text changes; later FontSize changes don't reach the
-        /// text.
+        /// text. While the mouse is over the text it keeps the hover's +2. A null Text shows as
+        /// empty text.
         /// </summary>
         private static void TextCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             Link l = (Link)d;
-            l.m_text.Text = e.NewValue.ToString();
-            l.m_text.FontSize = l.FontSize;
+            l.m_text.Text = Convert.ToString(e.NewValue);
+            l.m_text.FontSize = l.FontSize + (l.m_text.IsMouseOver ? 2 : 0);
         }
 
         public string Text
