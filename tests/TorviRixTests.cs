@@ -87,6 +87,7 @@ namespace Tests
             Appointment app = Reopen(task);
             Assert.AreEqual(RecurrenceType.Weekly, app.RecurrenceInfo.Type);
             Assert.AreEqual(WeekDays.Monday | WeekDays.Thursday, app.RecurrenceInfo.WeekDays);
+            Assert.AreEqual(2, app.RecurrenceInfo.Periodicity);
             Assert.That(app.Start.DayOfWeek, Is.EqualTo(DayOfWeek.Monday).Or.EqualTo(DayOfWeek.Thursday));
         }
 

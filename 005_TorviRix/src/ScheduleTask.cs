@@ -45,6 +45,7 @@ namespace TorviRix
                     return false;
                 }
 
+                task.Close();
                 return true;
             }
         }
@@ -59,10 +60,12 @@ namespace TorviRix
             Task task;
             try
             {
-                // A fresh ScheduledTasks per call, so this works without an instance; any
-                // exception, not only ArgumentException, yields false.
-                ScheduledTasks st2 = new ScheduledTasks();
-                task = st2.OpenTask(taskName);
+                // A fresh ScheduledTasks per call, disposed afterwards, so this works without an
+                // instance; any exception, not only ArgumentException, yields false.
+                using (ScheduledTasks st2 = new ScheduledTasks())
+                {
+                    task = st2.OpenTask(taskName);
+                }
             }
             catch
             {
@@ -74,6 +77,7 @@ namespace TorviRix
                 return false;
             }
 
+            task.Close();
             return true;
         }
 
@@ -147,7 +151,9 @@ namespace TorviRix
             {
                 return null;
             }
-            return task.Triggers[0].ToString();
+            string info = task.Triggers[0].ToString();
+            task.Close();
+            return info;
         }
 
         /// <summary>
@@ -169,12 +175,19 @@ namespace TorviRix
             {
                 return null;
             }
-            // A logon job has no fixed schedule, so no next run time is reported for it.
-            if (task.Triggers[0].GetType() == typeof(OnLogonTrigger))
+            try
             {
-                return null;
+                // A logon job has no fixed schedule, so no next run time is reported for it.
+                if (task.Triggers[0].GetType() == typeof(OnLogonTrigger))
+                {
+                    return null;
+                }
+                return task.NextRunTime;
             }
-            return task.NextRunTime;
+            finally
+            {
+                task.Close();
+            }
         }
 
         /// <summary>
@@ -196,12 +209,19 @@ namespace TorviRix
             {
                 return null;
             }
-            // As in GetNextRunTime, logon jobs report no recent run time.
-            if (task.Triggers[0].GetType() == typeof(OnLogonTrigger))
+            try
             {
-                return null;
+                // As in GetNextRunTime, logon jobs report no recent run time.
+                if (task.Triggers[0].GetType() == typeof(OnLogonTrigger))
+                {
+                    return null;
+                }
+                return task.GetMostRecentRunTime();
             }
-            return task.GetMostRecentRunTime();
+            finally
+            {
+                task.Close();
+            }
         }
 
         /// <summary>
@@ -255,20 +275,23 @@ namespace TorviRix
                 app.Start = task.NextRunTime;
                 ri.Start = task.NextRunTime;
                 ri.Type = RecurrenceType.Weekly;
-                // The weeks interval is not read back, so a job saved with WeeksInterval 2 reopens
-                // with the controller's default periodicity.
+                // WeeksInterval 2 becomes Periodicity 2, every second week.
+                ri.Periodicity = trigger.WeeksInterval;
                 ri.WeekDays = GetWeekDays(trigger.WeekDays);
             }
             else if (task.Triggers[0].GetType() == typeof(OnLogonTrigger))
             {
+                task.Close();
                 controller.RemoveRecurrence();
                 return null;
             }
             else
             {
+                task.Close();
                 controller.RemoveRecurrence();
                 return null;
             }
+            task.Close();
             return app;
         }
 
@@ -329,8 +352,7 @@ namespace TorviRix
 
             triggers.Add(trigger);
 
-            // Any failure while creating or saving is swallowed inside CreateTask, so this method
-            // gives no error back.
+            // A failure while creating or saving reaches the caller from CreateTask.
             CreateTask(triggers, flags); //This creates an actual task
         }
 
@@ -402,11 +424,15 @@ namespace TorviRix
                     t.Triggers.Add(trigger);
                 }
                 t.Save();
-                // Exceptions from any step above are swallowed; a failure can leave an opened job
-                // unsaved with no signal to the caller.
-                t.Close();
             }
-            catch { return; }
+            finally
+            {
+                // An exception from any step above reaches the caller once the job is closed.
+                if (t != null)
+                {
+                    t.Close();
+                }
+            }
         }
 
         /// <summary>

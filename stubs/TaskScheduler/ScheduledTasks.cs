@@ -30,7 +30,7 @@ namespace TaskScheduler
     /// <summary>
     /// The scheduled tasks of this machine.
     /// </summary>
-    public class ScheduledTasks
+    public class ScheduledTasks : IDisposable
     {
         readonly string folder;
 
@@ -69,6 +69,13 @@ namespace TaskScheduler
         public void DeleteTask(string name)
         {
             File.Delete(PathOf(name));
+        }
+
+        /// <summary>
+        /// Nothing to release: the tasks live in their files.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 
