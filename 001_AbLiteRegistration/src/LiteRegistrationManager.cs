@@ -201,7 +201,7 @@ namespace AbLiteRegistration
 
             string url = language.GetEntry("AbCore.AbNewsletterAbo.Url");
             url = url.Replace("mail=true", "mail=false");
-            url = url.Replace("%1", email);
+            url = url.Replace("%1", Uri.EscapeDataString(email ?? ""));
 
             if(InternetTools.IsEmailValidRegex(email))
             {
@@ -221,7 +221,7 @@ namespace AbLiteRegistration
                 email = UserInfo.email;
 
 
-            string url = "https://obrotia.example/k/newsletterSubscribe.do?email="+email+"&unsubscribe=true";
+            string url = "https://obrotia.example/k/newsletterSubscribe.do?email="+Uri.EscapeDataString(email ?? "")+"&unsubscribe=true";
 
             if (InternetTools.IsEmailValidRegex(email))
             {
@@ -251,11 +251,11 @@ namespace AbLiteRegistration
             string URLtoGet = null;
             if(key==null)
                 URLtoGet = "https://www.obrotia.example/checkreg.php?cm="
-                          + email + "&a=" + appName;
+                          + Uri.EscapeDataString(email) + "&a=" + appName;
             else
                 URLtoGet = "https://www.obrotia.example/checkreg.php?key="
                           + key + "&cm="
-                          + email + "&a=" + appName;
+                          + Uri.EscapeDataString(email) + "&a=" + appName;
 
             string downloadedString = InternetTools.DownloadURL(URLtoGet);
 
@@ -285,7 +285,7 @@ namespace AbLiteRegistration
             }
 
             string URLtoGet = "https://obrotia.example/k/api.do?action=isActive&email="
-                                + email;
+                                + Uri.EscapeDataString(email);
 
             string downloadedString = InternetTools.DownloadURL(URLtoGet);
 
@@ -364,8 +364,12 @@ namespace AbLiteRegistration
 
             string URLtoGet = "https://www.obrotia.example/register.php?" +
                 "mail=true&a={0}&l={1}&af={2}&cm={3}&cf={4}&cl={5}&k={6}&uid={7}&new=TRUE";
+            // Each value is escaped on its own, so '&', '#' or '+' in a name stays in its parameter.
+            for (int i = 0; i < replacements.Length; i++)
+            {
+                replacements[i] = Uri.EscapeDataString(replacements[i] ?? "");
+            }
             string URLtoGetWithRplc = String.Format(URLtoGet,replacements);
-            URLtoGetWithRplc = Uri.EscapeUriString(URLtoGetWithRplc);
 
             string downloadedString = InternetTools.DownloadURL(URLtoGetWithRplc);
 
@@ -415,7 +419,7 @@ namespace AbLiteRegistration
             string URLtoGet = null;            
             URLtoGet = "https://www.obrotia.example/a.php?key="
                       + key + "&cm=" 
-                      + email + "&a=" + appName; 
+                      + email + "&a=" + appname; 
             
             InternetTools.DownloadURL(URLtoGet);
         }
@@ -423,15 +427,17 @@ namespace AbLiteRegistration
         [Obsolete("Do not use anymore, is now done server side when the link in the mail is clicked")]
         public void RegisterAffiliateAndRegisterInNewsletter(AbUserInfo ui = null)
         {
+            if (ui == null)
+                ui = UserInfo;
 
             string URLtoGet = "https://obrotia.example/k/regLiteAuto.do"
                 + "?mail=false"//We don't have to send a mail again here as we do it here already
                 + "&a=" + appName
                 + "&l=" + language.LanguageCultureName
                 + "&af=" + affiliate
-                + "&cm=" + UserInfo.email
-                + "&cf=" + UserInfo.firstName
-                + "&cl=" + UserInfo.lastName;
+                + "&cm=" + ui.email
+                + "&cf=" + ui.firstName
+                + "&cl=" + ui.lastName;
             InternetTools.DownloadURL(URLtoGet);
             
         }
@@ -443,7 +449,7 @@ namespace AbLiteRegistration
                 + "&a=" + appName
                 + "&l=" + language.LanguageCultureName
                 + "&af=" + affiliate
-                + "&cm=" + UserInfo.email
+                + "&cm=" + email
                 + "&cf=" + UserInfo.firstName
                 + "&cl=" + UserInfo.lastName;
             
