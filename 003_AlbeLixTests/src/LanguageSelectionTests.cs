@@ -16,8 +16,8 @@ namespace AlbeLix.Tests
 				Assert.That(Language.LanguageSelection.ExtractCulture(lang), Is.Not.Null.And.Not.Empty);
 			}
 			
-			// Milliseconds is only the millisecond component, so 1.2 seconds prints 200.
-			Console.WriteLine("Took " + (DateTime.Now - time).Milliseconds);
+			// TotalMilliseconds is the whole time taken, so 1.2 seconds prints 1200.
+			Console.WriteLine("Took " + (DateTime.Now - time).TotalMilliseconds);
 		}
 	}
 }
