@@ -428,10 +428,7 @@ namespace TorviRix
             finally
             {
                 // An exception from any step above reaches the caller once the job is closed.
-                if (t != null)
-                {
-                    t.Close();
-                }
+                t.Close();
             }
         }
 
