@@ -1,5 +1,5 @@
 // Stand-in for the DevExpress XtraScheduler library (not served by any registry): only the
-// members that 005_TorviRix's ScheduleTask and TaskInfo use, written from those callers.
+// members that TorviRix's ScheduleTask and TaskInfo use, written from those callers.
 using System;
 
 namespace DevExpress.XtraScheduler

@@ -1,5 +1,5 @@
 // Stand-in for the Task Scheduler library (namespace TaskScheduler) that drives the Windows Task
-// Scheduler service, which these machines lack: only the members 005_TorviRix's ScheduleTask
+// Scheduler service, which these machines lack: only the members TorviRix's ScheduleTask
 // uses, written from that caller. Tasks are kept as files (see ScheduledTasks) and never run.
 using System;
 using System.Collections.Generic;
