@@ -175,7 +175,7 @@ namespace LanraTro
 
             if (isInputChar == true)
             {
-                int keyCode = (int)charCode;
+                int keyCode = charCode;
 
                 // Surrogate halves are not stored, so characters outside the Basic Multilingual
                 // Plane never reach the password; their key messages are swallowed below, so Text
@@ -378,10 +378,9 @@ namespace LanraTro
         {
             // Returns true for every key. Delete edits the password here, and the base TextBox
             // then removes the same mask characters.
-            bool b = true;
             if (!_inPreProcessMessage)
             {
-                return b;
+                return true;
             }
             switch (keyData)
 	        {
@@ -412,7 +411,7 @@ namespace LanraTro
                     //No other keys to manage...
                     break;
 	        }
-            return b;
+            return true;
         }
 
         /// <summary>
@@ -547,7 +546,7 @@ namespace LanraTro
         /// <returns>True if your password is empty</returns>
         public bool IsPasswordEmpty()
         {
-            return this.securePassword.Length > 0 ? false : true;
+            return this.securePassword.Length == 0;
         }
 
         /// <summary>
@@ -582,7 +581,6 @@ namespace LanraTro
             try
             {
                 PtrTo = System.Runtime.InteropServices.Marshal.SecureStringToBSTR(securePassword);
-                cArray = new char[securePassword.Length];
                 System.Runtime.InteropServices.Marshal.Copy(PtrTo, cArray, 0, securePassword.Length);
             }
             finally

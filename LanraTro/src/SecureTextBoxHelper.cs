@@ -38,7 +38,6 @@ namespace LanraTro
             try
             {
                 PtrTo = Marshal.SecureStringToBSTR(secureString);
-                cArray = new char[secureString.Length];
                 // The BSTR holds UTF-16 units, so SecureString.Length chars cover the whole value.
                 Marshal.Copy(PtrTo, cArray, 0, secureString.Length);
 

@@ -95,9 +95,9 @@ namespace LanraTro.BitStrength
             CharsetStruct charsetStruct = new CharsetStruct();
 
             // The array holds the password in plain text until it is cleared below.
-            char[] password2 = SecureTextBoxHelper.GetCharArrayOfSecureString(password);
+            char[] passwordChars = SecureTextBoxHelper.GetCharArrayOfSecureString(password);
 
-            foreach (char c in password2)
+            foreach (char c in passwordChars)
             {
                 // Each flag stays true once any character has set it. An empty password leaves all
                 // four flags false.
@@ -108,7 +108,7 @@ namespace LanraTro.BitStrength
             }
 
             // The variable could have hold the password, so let's clear it
-            System.Array.Clear(password2, 0, password.Length);
+            System.Array.Clear(passwordChars, 0, password.Length);
 
             return charsetStruct;
         }
