@@ -62,9 +62,9 @@ namespace TorviRix
             {
                 // A fresh ScheduledTasks per call, disposed afterwards, so this works without an
                 // instance; any exception, not only ArgumentException, yields false.
-                using (ScheduledTasks st2 = new ScheduledTasks())
+                using (ScheduledTasks scheduledTasks = new ScheduledTasks())
                 {
-                    task = st2.OpenTask(taskName);
+                    task = scheduledTasks.OpenTask(taskName);
                 }
             }
             catch
@@ -91,8 +91,8 @@ namespace TorviRix
             // whether anything was deleted.
             try
             {
-                ScheduledTasks st2 = new ScheduledTasks();
-                st2.DeleteTask(taskName);
+                ScheduledTasks scheduledTasks = new ScheduledTasks();
+                scheduledTasks.DeleteTask(taskName);
             }
             catch { return; }
         }
@@ -455,7 +455,7 @@ namespace TorviRix
                 // first.
                 if (passedMonths >= periodicity)
                 {
-                    returnValue = (MonthsOfTheYear)(Convert.ToInt16(returnValue) | Convert.ToInt16(GetMonthOfTheYear(month)));
+                    returnValue |= GetMonthOfTheYear(month);
 
                     // Month jumps ahead by a whole period at once while passedMonths counts the
                     // same period, keeping the two in step.
@@ -523,31 +523,31 @@ namespace TorviRix
 
             if ((weekDays & WeekDays.Monday) == WeekDays.Monday)
             {
-                returnValue = (DaysOfTheWeek)(Convert.ToInt16(returnValue) | Convert.ToInt16(DaysOfTheWeek.Monday));
+                returnValue |= DaysOfTheWeek.Monday;
             }
             if ((weekDays & WeekDays.Tuesday) == WeekDays.Tuesday)
             {
-                returnValue = (DaysOfTheWeek)(Convert.ToInt16(returnValue) | Convert.ToInt16(DaysOfTheWeek.Tuesday));
+                returnValue |= DaysOfTheWeek.Tuesday;
             }
             if ((weekDays & WeekDays.Wednesday) == WeekDays.Wednesday)
             {
-                returnValue = (DaysOfTheWeek)(Convert.ToInt16(returnValue) | Convert.ToInt16(DaysOfTheWeek.Wednesday));
+                returnValue |= DaysOfTheWeek.Wednesday;
             }
             if ((weekDays & WeekDays.Thursday) == WeekDays.Thursday)
             {
-                returnValue = (DaysOfTheWeek)(Convert.ToInt16(returnValue) | Convert.ToInt16(DaysOfTheWeek.Thursday));
+                returnValue |= DaysOfTheWeek.Thursday;
             }
             if ((weekDays & WeekDays.Friday) == WeekDays.Friday)
             {
-                returnValue = (DaysOfTheWeek)(Convert.ToInt16(returnValue) | Convert.ToInt16(DaysOfTheWeek.Friday));
+                returnValue |= DaysOfTheWeek.Friday;
             }
             if ((weekDays & WeekDays.Saturday) == WeekDays.Saturday)
             {
-                returnValue = (DaysOfTheWeek)(Convert.ToInt16(returnValue) | Convert.ToInt16(DaysOfTheWeek.Saturday));
+                returnValue |= DaysOfTheWeek.Saturday;
             }
             if ((weekDays & WeekDays.Sunday) == WeekDays.Sunday)
             {
-                returnValue = (DaysOfTheWeek)(Convert.ToInt16(returnValue) | Convert.ToInt16(DaysOfTheWeek.Sunday));
+                returnValue |= DaysOfTheWeek.Sunday;
             }
             return returnValue;
         }
@@ -559,34 +559,33 @@ namespace TorviRix
         /// <returns></returns>
         public WeekDays GetWeekDays(DaysOfTheWeek weekDays)
         {
-            // The reverse mapping; the short casts compare flag bits without relying on the enum's
-            // underlying type.
+            // The reverse mapping, one flag at a time.
             WeekDays returnValue = 0;
-            if ((short)(weekDays & DaysOfTheWeek.Monday) == (short)DaysOfTheWeek.Monday)
+            if ((weekDays & DaysOfTheWeek.Monday) == DaysOfTheWeek.Monday)
             {
                 returnValue |= WeekDays.Monday;
             }
-            if ((short)(weekDays & DaysOfTheWeek.Tuesday) == (short)DaysOfTheWeek.Tuesday)
+            if ((weekDays & DaysOfTheWeek.Tuesday) == DaysOfTheWeek.Tuesday)
             {
                 returnValue |= WeekDays.Tuesday;
             }
-            if ((short)(weekDays & DaysOfTheWeek.Wednesday) == (short)DaysOfTheWeek.Wednesday)
+            if ((weekDays & DaysOfTheWeek.Wednesday) == DaysOfTheWeek.Wednesday)
             {
                 returnValue |= WeekDays.Wednesday;
             }
-            if ((short)(weekDays & DaysOfTheWeek.Thursday) == (short)DaysOfTheWeek.Thursday)
+            if ((weekDays & DaysOfTheWeek.Thursday) == DaysOfTheWeek.Thursday)
             {
                 returnValue |= WeekDays.Thursday;
             }
-            if ((short)(weekDays & DaysOfTheWeek.Friday) == (short)DaysOfTheWeek.Friday)
+            if ((weekDays & DaysOfTheWeek.Friday) == DaysOfTheWeek.Friday)
             {
                 returnValue |= WeekDays.Friday;
             }
-            if ((short)(weekDays & DaysOfTheWeek.Saturday) == (short)DaysOfTheWeek.Saturday)
+            if ((weekDays & DaysOfTheWeek.Saturday) == DaysOfTheWeek.Saturday)
             {
                 returnValue |= WeekDays.Saturday;
             }
-            if ((short)(weekDays & DaysOfTheWeek.Sunday) == (short)DaysOfTheWeek.Sunday)
+            if ((weekDays & DaysOfTheWeek.Sunday) == DaysOfTheWeek.Sunday)
             {
                 returnValue |= WeekDays.Sunday;
             }
