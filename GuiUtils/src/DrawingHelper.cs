@@ -27,8 +27,8 @@ namespace GuiUtils
             DoubleAnimation animation = new DoubleAnimation();
             // From is fixed, so the fade always jumps to 0 first instead of starting at the
             // current opacity.
-            animation.From = new Nullable<double>(0);
-            animation.To = new Nullable<double>(1);
+            animation.From = 0;
+            animation.To = 1;
 
             animation.Duration = new Duration(time);
 
@@ -39,8 +39,8 @@ namespace GuiUtils
         public static DoubleAnimation ReverseRotationAnimation(string target, TimeSpan time)
         {
             DoubleAnimation animation = new DoubleAnimation();
-            animation.From = new Nullable<double>(180);
-            animation.To = new Nullable<double>(-180);
+            animation.From = 180;
+            animation.To = -180;
 
             animation.Duration = new Duration(time);
 
@@ -55,8 +55,8 @@ namespace GuiUtils
         public static DoubleAnimation OpacityOutAnimation(string target, TimeSpan time)
         {
             DoubleAnimation animation = new DoubleAnimation();
-            animation.From = new Nullable<double>(1);
-            animation.To = new Nullable<double>(0);
+            animation.From = 1;
+            animation.To = 0;
 
             animation.Duration = new Duration(time);
             Storyboard.SetTargetName(animation, target);

@@ -57,12 +57,12 @@ namespace GuiUtils
         #region Move animations
         private bool showFormFromOpacity(UIElement form)
         {
-            bool b = false;
+            bool changed = false;
             // A form that is still animating out counts as present, so showing it again before its
             // animation ends does nothing.
             if (!m_grid.Children.Contains(form))
             {
-                b = true;
+                changed = true;
                 m_grid.Children.Add(form);
                 if (m_grid.Children.Count > 1)
                 {
@@ -71,22 +71,22 @@ namespace GuiUtils
                     // Disabled so it takes no input while leaving, and re-enabled and its fade
                     // released on removal so the same element can be shown again later.
                     old.IsEnabled = false;
-                    var oo = new DoubleAnimation(1, 0, new Duration(TimeSpan.FromSeconds(0.2)));
-                    oo.Completed += (d, e) => { m_grid.Children.Remove(old); old.IsEnabled = true; old.BeginAnimation(OpacityProperty, null); };
-                    old.BeginAnimation(OpacityProperty, oo);
+                    var outAnimation = new DoubleAnimation(1, 0, new Duration(TimeSpan.FromSeconds(0.2)));
+                    outAnimation.Completed += (d, e) => { m_grid.Children.Remove(old); old.IsEnabled = true; old.BeginAnimation(OpacityProperty, null); };
+                    old.BeginAnimation(OpacityProperty, outAnimation);
                 }
 
-                DoubleAnimation a = new DoubleAnimation(0, 1, new Duration(TimeSpan.FromSeconds(0.2)));
-                form.BeginAnimation(OpacityProperty, a);
+                DoubleAnimation inAnimation = new DoubleAnimation(0, 1, new Duration(TimeSpan.FromSeconds(0.2)));
+                form.BeginAnimation(OpacityProperty, inAnimation);
             }
-            return b;
+            return changed;
         }
         private bool showFormFromNext(UIElement form)
         {
-            bool b = false;
+            bool changed = false;
             if (!m_grid.Children.Contains(form))
             {
-                b = true;
+                changed = true;
                 m_grid.Children.Add(form);
                 if (m_grid.Children.Count > 1)
                 {
@@ -94,34 +94,34 @@ namespace GuiUtils
                     old.IsEnabled = false;
                     // Slides left by the control's own width. Before the first layout RenderSize
                     // is zero and nothing moves.
-                    var oo = new DoubleAnimation(0, 0 - this.RenderSize.Width, new Duration(TimeSpan.FromSeconds(0.5)));
-                    oo.Completed += (d, e) => { m_grid.Children.Remove(old); old.IsEnabled = true; old.RenderTransform = Transform.Identity; };
-                    oo.EasingFunction = new QuinticEase() { EasingMode = EasingMode.EaseOut };
-                    TranslateTransform otransform = new TranslateTransform();
-                    old.RenderTransform = otransform;
+                    var outAnimation = new DoubleAnimation(0, 0 - this.RenderSize.Width, new Duration(TimeSpan.FromSeconds(0.5)));
+                    outAnimation.Completed += (d, e) => { m_grid.Children.Remove(old); old.IsEnabled = true; old.RenderTransform = Transform.Identity; };
+                    outAnimation.EasingFunction = new QuinticEase() { EasingMode = EasingMode.EaseOut };
+                    TranslateTransform oldTransform = new TranslateTransform();
+                    old.RenderTransform = oldTransform;
                     old.RenderTransformOrigin = new Point(0.0, 0.0);
-                    otransform.BeginAnimation(TranslateTransform.XProperty, oo);
+                    oldTransform.BeginAnimation(TranslateTransform.XProperty, outAnimation);
                 }
 
                 // Enters from the right edge in half a second, e.g. from x = 800 to 0 on an 800
                 // wide control.
-                DoubleAnimation a = new DoubleAnimation(this.RenderSize.Width, 0, new Duration(TimeSpan.FromSeconds(0.5)));
-                a.EasingFunction = new QuinticEase() { EasingMode = EasingMode.EaseOut };
+                DoubleAnimation inAnimation = new DoubleAnimation(this.RenderSize.Width, 0, new Duration(TimeSpan.FromSeconds(0.5)));
+                inAnimation.EasingFunction = new QuinticEase() { EasingMode = EasingMode.EaseOut };
 
                 // A fresh transform replaces whatever RenderTransform the form already had.
                 TranslateTransform transform = new TranslateTransform();
                 form.RenderTransform = transform;
                 form.RenderTransformOrigin = new Point(0.0, 0.0);
-                transform.BeginAnimation(TranslateTransform.XProperty, a);
+                transform.BeginAnimation(TranslateTransform.XProperty, inAnimation);
             }
-            return b;
+            return changed;
         }
         private bool showFormFromBack(UIElement form)
         {
-            bool b = false;
+            bool changed = false;
             if (!m_grid.Children.Contains(form)) 
             {
-                b = true;
+                changed = true;
                 m_grid.Children.Add(form);
                 if (m_grid.Children.Count > 1)
                 {
@@ -129,23 +129,23 @@ namespace GuiUtils
                     old.IsEnabled = false;
                     // Mirrors the forward slide: the old view leaves to the right and the new one
                     // enters from the left.
-                    var oo = new DoubleAnimation(0, this.RenderSize.Width, new Duration(TimeSpan.FromSeconds(0.5)));
-                    oo.Completed += (d, e) => { m_grid.Children.Remove(old); old.IsEnabled = true; old.RenderTransform = Transform.Identity; };
-                    oo.EasingFunction = new QuinticEase() { EasingMode = EasingMode.EaseOut };
-                    TranslateTransform otransform = new TranslateTransform();
-                    old.RenderTransform = otransform;
+                    var outAnimation = new DoubleAnimation(0, this.RenderSize.Width, new Duration(TimeSpan.FromSeconds(0.5)));
+                    outAnimation.Completed += (d, e) => { m_grid.Children.Remove(old); old.IsEnabled = true; old.RenderTransform = Transform.Identity; };
+                    outAnimation.EasingFunction = new QuinticEase() { EasingMode = EasingMode.EaseOut };
+                    TranslateTransform oldTransform = new TranslateTransform();
+                    old.RenderTransform = oldTransform;
                     old.RenderTransformOrigin = new Point(0.0, 0.0);
-                    otransform.BeginAnimation(TranslateTransform.XProperty, oo);
+                    oldTransform.BeginAnimation(TranslateTransform.XProperty, outAnimation);
                 }
-                DoubleAnimation a = new DoubleAnimation(0 - this.RenderSize.Width, 0, new Duration(TimeSpan.FromSeconds(0.5)));
-                a.EasingFunction = new QuinticEase() { EasingMode = EasingMode.EaseOut };
+                DoubleAnimation inAnimation = new DoubleAnimation(0 - this.RenderSize.Width, 0, new Duration(TimeSpan.FromSeconds(0.5)));
+                inAnimation.EasingFunction = new QuinticEase() { EasingMode = EasingMode.EaseOut };
 
                 TranslateTransform transform = new TranslateTransform();
                 form.RenderTransform = transform;
                 form.RenderTransformOrigin = new Point(0.0, 0.0);
-                transform.BeginAnimation(TranslateTransform.XProperty, a);
+                transform.BeginAnimation(TranslateTransform.XProperty, inAnimation);
             }
-            return b;
+            return changed;
         }
         #endregion
     }
