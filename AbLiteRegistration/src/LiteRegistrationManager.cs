@@ -132,7 +132,7 @@ namespace AbLiteRegistration
         {
             SettingEntry isRegisteredEntry = settingsKeeper.GetEntry
                 ("abcore.literegistration.performed", "abcore");
-            if (!(isRegisteredEntry == null))
+            if (isRegisteredEntry != null)
             {
                 if (isRegisteredEntry.Value != null && 
                     isRegisteredEntry.Value.Equals("performed"))
@@ -166,7 +166,7 @@ namespace AbLiteRegistration
         public string EmailInvalidFeedback (string email)
         {
             string retval = string.Empty;
-            if (email == null || string.IsNullOrEmpty (email))
+            if (string.IsNullOrEmpty (email))
             {
                 retval = language.GetEntry ("AbCore.AbNewsletterAbo.EmptyEmail");
             }
@@ -416,8 +416,7 @@ namespace AbLiteRegistration
         [Obsolete ("Don't use in client apps, just for unit tests and the apptester")]
         public void ClickEmailLinkByCode(string email, string appname, string key)
         {           
-            string URLtoGet = null;            
-            URLtoGet = "https://www.obrotia.example/a.php?key="
+            string URLtoGet = "https://www.obrotia.example/a.php?key="
                       + key + "&cm=" 
                       + email + "&a=" + appname; 
             

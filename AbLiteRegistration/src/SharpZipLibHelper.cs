@@ -31,19 +31,15 @@ namespace AbLiteRegistration
                     string fileName = Path.GetFileName(entry.Name);
                     if (fileName != String.Empty && fileName == nameOfFileInZip)
                     {
-                        using (MemoryStream memoryStream = new MemoryStream())
+                        int size = 2048 * 2048;
+                        byte[] data = new byte[size];
+                        size = zipStream.Read(data, 0, size);
+                        if (size > 0)
                         {
-                            int size = 2048 * 2048;
-                            byte[] data = new byte[size];
-                            size = zipStream.Read(data, 0, size);
-                            if (size > 0)
-                            {
 
-                                StreamReader reader =
-                                    new StreamReader(new MemoryStream(data), new UTF8Encoding());
-                                memoryStream.Position = 0;
-                                retString = reader.ReadToEnd();
-                            }
+                            StreamReader reader =
+                                new StreamReader(new MemoryStream(data), new UTF8Encoding());
+                            retString = reader.ReadToEnd();
                         }
                     }
                 }
