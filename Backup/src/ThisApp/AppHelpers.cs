@@ -140,7 +140,7 @@ namespace ThisApp
 
             // Keeps at most 50 entries: once 50 are held, the oldest is dropped before the new
             // line is added.
-            if(LogHistory.Count() > 49)
+            if(LogHistory.Count > 49)
             {
                 LogHistory.Dequeue();
             }

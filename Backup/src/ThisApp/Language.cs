@@ -254,13 +254,13 @@ namespace ThisApp
             // unchanged.
             if (attribDefValue.Length == 1)
             {
-                var md = ((DefaultValueAttribute)attribDefValue[0]);
+                var md = (DefaultValueAttribute)attribDefValue[0];
                 defaultValue = null != md ? (string)md.Value : string.Empty;
             }
 
             if (attribGerValue.Length == 1)
             {
-                var gd = ((GermanAttribute)attribGerValue[0]);
+                var gd = (GermanAttribute)attribGerValue[0];
                 germanValue = null != gd ? gd.Value : defaultValue;
             }
 
@@ -311,7 +311,7 @@ namespace ThisApp
                     if (attribDefValue.Length == 1)
                     {
                         DefaultValueAttribute attribData = (DefaultValueAttribute)attribDefValue[0];
-                        newEntry = (string)(attribData.Value);
+                        newEntry = (string)attribData.Value;
 
 #region Add Debug Outputs if setting is not set. Set E checked -
                         if (string.IsNullOrEmpty(currentStringEntry))
@@ -322,7 +322,7 @@ namespace ThisApp
 #endregion
                         // Only properties with a DefaultValue attribute reach the English file;
                         // likewise only German-attributed ones reach de.lang.
-                        EnglishAttributeEntries.Add(value, (string)(((DefaultValueAttribute)attribDefValue[0]).Value));
+                        EnglishAttributeEntries.Add(value, newEntry);
                     }
 
                     if (attribGerValue.Length == 1)
@@ -351,7 +351,7 @@ namespace ThisApp
                                                        Dictionary<string, string> GermanAttributeEntries
             )
         {
-            string defaultPath = System.IO.Path.Combine((System.IO.Directory.GetCurrentDirectory()+"\\lang\\default.lang"));
+            string defaultPath = System.IO.Directory.GetCurrentDirectory() + "\\lang\\default.lang";
 
             if (EnglishAttributeEntries.Count > 0 && System.IO.File.Exists(defaultPath))
             {
@@ -380,35 +380,29 @@ namespace ThisApp
                 AbFlexTrans.AbFlexTrans.WriteToFile(defaultL, relativePath);
             }
 
-            string germanPath = System.IO.Path.Combine((System.IO.Directory.GetCurrentDirectory() + "\\lang\\de.lang"));
+            string germanPath = System.IO.Directory.GetCurrentDirectory() + "\\lang\\de.lang";
+            if (GermanAttributeEntries.Count > 0 && System.IO.File.Exists(germanPath))
             {
+                LanguageInfo germanL = AbFlexTrans.AbFlexTrans.LoadFromFile(germanPath);
+                foreach (var pair in GermanAttributeEntries)
                 {
-
-                    if (GermanAttributeEntries.Count > 0 && System.IO.File.Exists(germanPath))
+                    if (pair.Key.ToLower().EndsWith("immutable") || pair.Key.ToLower().EndsWith("nochange"))
                     {
-                        var germanPath2 = (System.IO.Directory.GetCurrentDirectory() + "\\lang\\de.lang");
-                        LanguageInfo defaultL = AbFlexTrans.AbFlexTrans.LoadFromFile(germanPath2);
-                        foreach (var pair in GermanAttributeEntries)
+                        var entry = germanL.GetEntry(pair.Key);
+                        if (string.IsNullOrEmpty(entry))
                         {
-                            if (pair.Key.ToLower().EndsWith("immutable") || pair.Key.ToLower().EndsWith("nochange"))
-                            {
-                                var entry = defaultL.GetEntry(pair.Key);
-                                if (string.IsNullOrEmpty(entry))
-                                {
-                                    defaultL.Entries.Add(pair.Key, pair.Value);
-                                }
-                            }
-                            else
-                            {
-                                defaultL.Entries[pair.Key] = pair.Value;
-                            }
+                            germanL.Entries.Add(pair.Key, pair.Value);
                         }
-
-                        string relativePath2 = @"../../lang/de.lang";
-                        AbFlexTrans.AbFlexTrans.WriteToFile(defaultL, relativePath2);
-
+                    }
+                    else
+                    {
+                        germanL.Entries[pair.Key] = pair.Value;
                     }
                 }
+
+                string relativePath = @"../../lang/de.lang";
+                AbFlexTrans.AbFlexTrans.WriteToFile(germanL, relativePath);
+
             }
 
         }
